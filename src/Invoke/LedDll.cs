@@ -1,3 +1,4 @@
+using Power_Firmware_Update.Model;
 using System;
 using System.Runtime.InteropServices;
 
@@ -20,9 +21,9 @@ namespace Power_Firmware_Update.Invoke
         /// <param name="iDeviceIdArray">The i device identifier array.</param>
         /// <param name="iInitType">Type of the i initialize.</param>
         /// <param name="iK7InitLater">The i k7 initialize later.</param>
-        /// <returns>UInt32.</returns>
+        /// <returns>GvLedReturn.</returns>
         [DllImport(ModuleName, EntryPoint = "dllexp_GvLedInitial2", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern UInt32 GvLedInitial2(ref int iDeviceCount, int[] iDeviceIdArray, int iInitType, int iK7InitLater);
+        public static extern GvLedReturn GvLedInitial2(ref int iDeviceCount, int[] iDeviceIdArray, int iInitType, int iK7InitLater);
 
         /// <summary>
         /// Gvs the led get device fw version.
@@ -30,8 +31,8 @@ namespace Power_Firmware_Update.Invoke
         /// <param name="nDeviceLedId">The n device led identifier.</param>
         /// <param name="iMajorVersion">Major version of the i.</param>
         /// <param name="iMinorVersion">Minor version of the i.</param>
-        /// <returns>UInt32.</returns>
+        /// <returns>GvLedReturn.</returns>
         [DllImport(ModuleName, EntryPoint = "dllexp_GvLedGetDeviceFWVersion", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        public static extern UInt32 GvLedGetDeviceFWVersion(int nDeviceLedId, ref int iMajorVersion, ref int iMinorVersion);
+        public static extern GvLedReturn GvLedGetDeviceFWVersion(int nDeviceLedId, ref int iMajorVersion, ref int iMinorVersion);
     }
 }

@@ -1,0 +1,44 @@
+using Power_Firmware_Update.Common;
+using System;
+using System.Data.SQLite;
+using System.IO;
+using Xunit;
+
+namespace Power_Firmware_Update.Tests
+{
+    public class CommonTests
+    {
+        [Fact]
+        public void ConfigDatabaseGivesTheLastRowAndEmptyOnErrors()
+        {
+            var sPath = Path.Combine(Path.GetTempPath(), "pfu_" + Guid.NewGuid().ToString("N"));
+            Assert.True(SqliteUtil.CreateNewDatabase(sPath));
+            Assert.True(SqliteUtil.ConnectToDatabase(sPath, out SQLiteConnection conn));
+            Assert.True(SqliteUtil.CreateTable(conn, "config", "info text"));
+            SqliteUtil.FillTable(conn, "config", "info", "first");
+            SqliteUtil.FillTable(conn, "config", "info", "second");
+            Assert.Equal("second", SqliteUtil.ReadInfo(conn, "config", "info"));
+            Assert.Equal("", SqliteUtil.ReadInfo(conn, "missing", "info"));
+            SqliteUtil.CloseDatabase(conn);
+            File.Delete(sPath + ".db");
+
+            Assert.False(SqliteUtil.ConnectToDatabase(Path.Combine(sPath, "no", "config"), out conn));
+            Assert.Null(conn);
+        }
+
+        [Fact]
+        public void ExecUtilRunsAProgramAndFailsOnAMissingOne()
+        {
+            Assert.Equal("hello\n", ExecUtil.ActionWithReturn("echo", "hello"));
+            Assert.False(ExecUtil.Action("pfu-no-such-program", ""));
+        }
+
+        [Fact]
+        public void LogUtilLeavesItsLine()
+        {
+            var sMessage = "message " + Guid.NewGuid();
+            LogUtil.Error("CommonTests", sMessage);
+            Assert.Contains("[CommonTests] " + sMessage, File.ReadAllText(AppDomain.CurrentDomain.BaseDirectory + "log.txt"));
+        }
+    }
+}
