@@ -43,8 +43,7 @@ namespace Power_Firmware_Update.Tests
         {
             var aBytes = File.ReadAllBytes(sRecord);
             Assert.Equal(0, aBytes.Length % deviceInfo.OutputReportLen);
-            return aBytes.Select((b, i) => new { b, i }).GroupBy(x => x.i / deviceInfo.OutputReportLen)
-                .Select(g => g.Select(x => x.b).ToArray()).ToList();
+            return aBytes.Chunk(deviceInfo.OutputReportLen).ToList();
         }
 
         [Fact]
