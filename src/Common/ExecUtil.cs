@@ -52,6 +52,11 @@ namespace Power_Firmware_Update.Common
                 // has no effect.
                 startInfo.Verb = "runas";
                 Process p = Process.Start(startInfo);
+                if (!bUseShellExecute)
+                {
+                    p.BeginOutputReadLine();
+                    p.BeginErrorReadLine();
+                }
                 p.WaitForExit();
                 p.Close();
                 return true;
@@ -73,8 +78,8 @@ namespace Power_Firmware_Update.Common
         public static void ActionWithNoWait(String sAppPath, String sParameters,
                     bool bCreateNoWindow = false, bool bUseShellExecute = false)
         {
-            // Returns as soon as the process has started. It is neither waited for nor closed, and
-            // a failure is only logged.
+            // Returns as soon as the process has started. It is not waited for; its output is read
+            // and dropped, and it is closed when it exits. A failure is only logged.
             try
             {
                 ProcessStartInfo startInfo = new ProcessStartInfo
@@ -101,6 +106,13 @@ namespace Power_Firmware_Update.Common
                 }
                 startInfo.Verb = "runas";
                 Process p = Process.Start(startInfo);
+                if (!bUseShellExecute)
+                {
+                    p.BeginOutputReadLine();
+                    p.BeginErrorReadLine();
+                }
+                p.EnableRaisingEvents = true;
+                p.Exited += (sender, args) => p.Close();
             }
             catch (Exception e)
             {
@@ -115,7 +127,7 @@ namespace Power_Firmware_Update.Common
         public static void KillProcessByName(String processName)
         {
             // Compared exactly with ProcessName, which carries no ".exe" extension. Every match is
-            // closed and killed. Any exception silently ends the loop.
+            // closed and killed. A match that cannot be killed is silently skipped.
             try
             {
                 Process[] myproc = Process.GetProcesses();
@@ -123,8 +135,14 @@ namespace Power_Firmware_Update.Common
                 {
                     if (item.ProcessName == processName)
                     {
-                        item.CloseMainWindow();
-                        item.Kill();
+                        try
+                        {
+                            item.CloseMainWindow();
+                            item.Kill();
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
             }
@@ -175,13 +193,16 @@ namespace Power_Firmware_Update.Common
                 Process p = Process.Start(startInfo);
                 StreamReader oReader = p.StandardOutput;
                 StreamReader oError = p.StandardError;
-                // Polls once a second until exit. Both streams are read only after that.
+                // Both streams are read while the process runs; this polls once a second until exit.
+                var tResult = oReader.ReadToEndAsync();
+                var tError = oError.ReadToEndAsync();
                 while (!p.HasExited)
                 {
                     System.Threading.Thread.Sleep(1000);
                 }
-                var sResult = oReader.ReadToEnd();
-                var sError = oError.ReadToEnd();
+                var sResult = tResult.Result;
+                var sError = tError.Result;
+                p.Close();
                 return (!String.IsNullOrEmpty(sResult) && String.IsNullOrEmpty(sError)) ? sResult : "";
             }
             catch (Exception e)
