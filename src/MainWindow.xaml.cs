@@ -98,10 +98,10 @@ namespace Power_Firmware_Update
                     // connection is closed right away because nothing else reads from it.
                     string strInfo = SqliteUtil.ReadInfo(m_dbConnection, "config", "info");
                     SqliteUtil.CloseDatabase(m_dbConnection);
-                    JObject oJson = JObject.Parse(strInfo);
+                    JObject oJson = strInfo == "" ? new JObject() : JObject.Parse(strInfo);
                     // The "Info" value is JSON text that is parsed again below. It is expected to
                     // hold FWVer, ProgramCount, VPID and Program0 up to Program{ProgramCount-1}.
-                    if (oJson.Property("Info") == null || oJson.Property("Info").ToString() == "")//未获取到json配置文件中info内容
+                    if (oJson.Property("Info") == null || oJson["Info"].ToString() == "")//未获取到json配置文件中info内容
                     {
                         LogUtil.Error("MainWindow", "Flashing JObject.Parse fail");
                         this.Dispatcher.Invoke(new Action(() =>
@@ -149,6 +149,10 @@ namespace Power_Firmware_Update
                                 this.tb_Content.Text = "Please connect device and try again!";
                                 this.btn_Close.Visibility = Visibility.Visible;
                             }));
+                            if (_IsSilentInstall)
+                            {
+                                Environment.Exit(0);
+                            }
                             return;
                         }
                         this.Dispatcher.Invoke(new Action(() =>
@@ -199,11 +203,11 @@ namespace Power_Firmware_Update
                                     bFlashSuccess = true;
                                     // Reads the version from the first LED id and prefixes it with
                                     // "F" so it can be compared with FWVer. String.Compare orders
-                                    // the text, not the numbers. A result of 0 or more counts as
+                                    // the text, not the numbers. A result of 0 or less counts as
                                     // finished: e.g. FWVer "F1.9" against device "F1.9" gives 0.
                                     var nMajor = "F" + LedApi.GetDeviceFWVersion(MainWindow._LedIdList[0]);
                                     var nComp = String.Compare(sFWVersion, nMajor);
-                                    if (nComp >= 0)
+                                    if (nComp <= 0)
                                     {
                                         this.Dispatcher.Invoke(new Action(() =>
                                         {
@@ -257,7 +261,7 @@ namespace Power_Firmware_Update
                     var resource = Application.GetResourceStream(new Uri("pack://application:,,,/Power_Firmware_Update;component/resource/" + aFiles[i]));
                     if (resource != null)
                     {
-                        Stream stream = resource.Stream;
+                        using (Stream stream = resource.Stream)
                         using (var fileStream = File.Create(AppDomain.CurrentDomain.BaseDirectory + aFiles[i]))
                         {
                             stream.CopyTo(fileStream);

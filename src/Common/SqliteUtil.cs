@@ -137,14 +137,16 @@ namespace Power_Firmware_Update.Common
                 // Reads every row but keeps only the last row's column. No rows, a missing column
                 // or any error all give "".
                 string sql = "select * from " + sTableName;
-                SQLiteCommand cmd = new SQLiteCommand(sql, m_dbConnection);
-                SQLiteDataReader reader = cmd.ExecuteReader();
-                string strInfo = "";
-                while (reader.Read())
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, m_dbConnection))
+                using (SQLiteDataReader reader = cmd.ExecuteReader())
                 {
-                    strInfo = reader[sColumnName].ToString();
+                    string strInfo = "";
+                    while (reader.Read())
+                    {
+                        strInfo = reader[sColumnName].ToString();
+                    }
+                    return strInfo;
                 }
-                return strInfo;
             }
             catch (Exception e)
             {
