@@ -2,7 +2,6 @@ using Power_Firmware_Update.Common;
 using System;
 using System.Data.SQLite;
 using System.IO;
-using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -36,25 +35,24 @@ namespace Power_Firmware_Update.Tests
         }
 
         [Fact]
-        public void ExecUtilDoesNotHangOnOutputLargerThanThePipe()
+        public async Task ExecUtilDoesNotHangOnOutputLargerThanThePipe()
         {
             var sDone = Path.Combine(Path.GetTempPath(), "pfu_" + Guid.NewGuid().ToString("N"));
             var sChatty = "-c \"printf '%0200000d' 0; printf '%0200000d' 0 >&2; touch " + sDone + "\"";
-            var tAction = Task.Run(() => ExecUtil.Action("sh", sChatty));
-            Assert.True(tAction.Wait(10000) && tAction.Result);
+            var waitLimit = TimeSpan.FromSeconds(10);
+            Assert.True(await Task.Run(() => ExecUtil.Action("sh", sChatty)).WaitAsync(waitLimit));
             File.Delete(sDone);
 
             ExecUtil.ActionWithNoWait("sh", sChatty);
             for (int i = 0; i < 100 && !File.Exists(sDone); i++)
             {
-                Thread.Sleep(100);
+                await Task.Delay(100);
             }
             Assert.True(File.Exists(sDone));
             File.Delete(sDone);
 
-            var tReturn = Task.Run(() => ExecUtil.ActionWithReturn("sh", "-c \"printf '%0200000d' 0\""));
-            Assert.True(tReturn.Wait(10000));
-            Assert.Equal(200000, tReturn.Result.Length);
+            var sReturn = await Task.Run(() => ExecUtil.ActionWithReturn("sh", "-c \"printf '%0200000d' 0\"")).WaitAsync(waitLimit);
+            Assert.Equal(200000, sReturn.Length);
         }
 
         [Fact]
