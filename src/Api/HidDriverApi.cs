@@ -16,8 +16,7 @@ namespace Power_Firmware_Update.Api
         {
             try
             {
-                int devCount;
-                devCount = HidDriver.GetCount(gDriverInfo);
+                int devCount = HidDriver.GetCount(gDriverInfo);
 
                 if (devCount == 0)
                 {
@@ -26,11 +25,10 @@ namespace Power_Firmware_Update.Api
                 GDeviceInfo[] gInfoLs = new GDeviceInfo[devCount];
 
                 int sizeOfInfo = Marshal.SizeOf(typeof(GDeviceInfo));
-                IntPtr pInfo;
 
                 // One extra slot is allocated beyond the counted devices, so the search has room
                 // if the count read earlier is one short.
-                pInfo = Marshal.AllocHGlobal(sizeOfInfo * (devCount + 1));
+                IntPtr pInfo = Marshal.AllocHGlobal(sizeOfInfo * (devCount + 1));
 
                 // Search may lower devCount; only that many entries are copied, and any trailing
                 // array slots stay default.

@@ -127,7 +127,6 @@ namespace Power_Firmware_Update.Api
                     Thread.Sleep(1);
                 }
 
-                Buffer = new byte[10240];
                 // Same header with flag 0 marks the end of the transfer.
                 Type = new byte[] { 153, 162, 0,
                         ByteUtil.TopByte(nLenth), ByteUtil.HighByte(nLenth), ByteUtil.MiddByte(nLenth), ByteUtil.LowByte(nLenth),0x00,0x00,0x00 };
@@ -137,7 +136,6 @@ namespace Power_Firmware_Update.Api
                 }
                 Thread.Sleep(10);
                 dProgress = 100;
-                Buffer = new byte[10240];
                 // Command 153 161 follows the end header and is the last step of the flash.
                 Type = new byte[] { 153, 161, 0,0x00,0x00,0x00,0x00,0x00,0x00,0x00 };
                 if (!CoolerApi.Send(deviceInfo, Type))
