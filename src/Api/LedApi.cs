@@ -23,7 +23,7 @@ namespace Power_Firmware_Update.Api
                 // Room for 100 ids; num tells how many the native call filled in.
                 int[] deviceLedId = new int[100];
 
-                GvLedReturn ret = LedDll.GvLedInitial2(ref num, deviceLedId, 16, 1);
+                GvLedReturn ret = LedDll.GvLedInitial2(ref num, deviceLedId, (int)Led.LedType.POWER, 1);
                 if (ret != GvLedReturn.GvLED_NO_ERROR)
                 {
                     LogUtil.Error("LedApi", "Init GvLedInitial2 fail");
