@@ -205,8 +205,8 @@ namespace Power_Firmware_Update
                                     // "F" so it can be compared with FWVer. String.Compare orders
                                     // the text, not the numbers. A result of 0 or less counts as
                                     // finished: e.g. FWVer "F1.9" against device "F1.9" gives 0.
-                                    var nMajor = "F" + LedApi.GetDeviceFWVersion(MainWindow._LedIdList[0]);
-                                    var nComp = String.Compare(sFWVersion, nMajor);
+                                    var sDeviceVersion = "F" + LedApi.GetDeviceFWVersion(MainWindow._LedIdList[0]);
+                                    var nComp = String.Compare(sFWVersion, sDeviceVersion);
                                     if (nComp <= 0)
                                     {
                                         this.Dispatcher.Invoke(new Action(() =>

@@ -101,12 +101,12 @@ namespace Power_Firmware_Update.Api
                 Buffer[1] = 160;
                 // Each report carries two command bytes, so the payload per chunk is the report
                 // length minus 2, e.g. 1024 gives 1022.
-                ulong nTonalLen = deviceInfo.OutputReportLen - 2ul;
-                for (ulong i = 0; i < nLenth / nTonalLen; i++)
+                ulong nChunkLen = deviceInfo.OutputReportLen - 2ul;
+                for (ulong i = 0; i < nLenth / nChunkLen; i++)
                 {
                     // The buffer is reused, so bytes left from an earlier chunk stay past the last
                     // chunk's data.
-                    Array.Copy(sBuffer, (int)(i * nTonalLen), Buffer, 2, (int)nTonalLen);
+                    Array.Copy(sBuffer, (int)(i * nChunkLen), Buffer, 2, (int)nChunkLen);
                     if (!CoolerApi.Send(deviceInfo, Buffer))
                     {
                         return false;
@@ -114,12 +114,12 @@ namespace Power_Firmware_Update.Api
                     Thread.Sleep(1);
                     // Data transfer fills 0 to 90 percent; the remaining 10 is set only after the
                     // closing header goes out.
-                    dProgress = i * 100.0 / (nLenth / nTonalLen) * 0.9;
+                    dProgress = i * 100.0 / (nLenth / nChunkLen) * 0.9;
                 }
                 // A remainder smaller than one chunk is sent as a final short chunk.
-                if (nLenth % nTonalLen > 0)
+                if (nLenth % nChunkLen > 0)
                 {
-                    Array.Copy(sBuffer, (int)(nLenth / nTonalLen * nTonalLen), Buffer, 2, (int)(nLenth % nTonalLen));
+                    Array.Copy(sBuffer, (int)(nLenth / nChunkLen * nChunkLen), Buffer, 2, (int)(nLenth % nChunkLen));
                     if (!CoolerApi.Send(deviceInfo, Buffer))
                     {
                         return false;
